@@ -64,6 +64,13 @@ namespace ServiceClient.Tests
             return Encoding.UTF8.GetBytes(string.Join("\n", lines));
         }
 
+        private static void Apply(Midas.IAppServer server, string provider, params string[] lines)
+        {
+            int errors;
+            object owner = null;
+            server.AS_ApplyUpdates(provider, Packet(lines), -1, out errors, ref owner);
+        }
+
         private static string Read(Midas.IAppServer server, string provider, string commandText)
         {
             int recsOut;
@@ -97,9 +104,8 @@ namespace ServiceClient.Tests
         public void AS_GetRecords_sends_DBNull_params_and_null_text_and_hands_back_empty_params()
         {
             Midas.IAppServer server = LogIn("ana");
-            int errors;
             object owner = null;
-            server.AS_ApplyUpdates("read", Packet("r1", "r2", "r3"), -1, out errors, ref owner);
+            Apply(server, "read", "r1", "r2", "r3");
 
             int recsOut;
             object prms = DBNull.Value;
@@ -126,9 +132,8 @@ namespace ServiceClient.Tests
         public void Provider_requests_reach_the_server()
         {
             Midas.IAppServer server = LogIn("ana");
-            int errors;
             object owner = null;
-            server.AS_ApplyUpdates("prov", Packet("x1", "x2", "y1"), -1, out errors, ref owner);
+            Apply(server, "prov", "x1", "x2", "y1");
 
             Assert.Contains("prov", ((string)server.AS_GetProviderNames()).Split(','));
             Assert.Equal(3, server.AS_GetParams("prov", ref owner));
@@ -181,9 +186,8 @@ namespace ServiceClient.Tests
         public void A_dropped_session_is_retried_after_a_new_login_only_where_the_call_allows()
         {
             Midas.IAppServer server = LogIn("ana");
-            int errors;
             object owner = null;
-            server.AS_ApplyUpdates("drop", Packet("d1"), -1, out errors, ref owner);
+            Apply(server, "drop", "d1");
 
             DropSessions();
             Assert.Equal("d1", Read(server, "drop", ""));
