@@ -57,15 +57,16 @@ namespace ServiceClient
         {
 
             Set_Appserver(g_valueA, g_valueB);
-            // ProgramLogin returns 0 when the channel itself fails, so only a result of 1 raises
-            // here; a reconnect that fails at transport level falls through to the retried call.
+            // ProgramLogin returns 1 both for a refused login and when the channel itself fails, so
+            // a reconnect that fails raises here instead of reaching the retried call.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
         /// <summary>
-        /// Apply updates, retrying once over a fresh session when the connection drops or times
-        /// out. ErrorCount and OwnerData come from whichever attempt finishes.
+        /// Apply updates, retrying once over a fresh session when the connection drops. A timeout is
+        /// not retried, as the server may already have applied the delta; it reports the
+        /// session-expired text. ErrorCount and OwnerData come from whichever attempt finishes.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref Object OwnerData )
         {
@@ -106,18 +107,7 @@ namespace ServiceClient
             }
             catch (TimeoutException ex)
             {
-
-                InicializaServer();
-                object delta;
-                delta = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (delta == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return delta;
-                }
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -219,17 +209,17 @@ namespace ServiceClient
              }
              catch (CommunicationException ex)
              {
-                 // A transport failure or timeout is not thrown. It returns 0 with the error text,
-                 // and InicializaServer relies on this when a reconnect fails.
+                 // A transport failure or timeout is not thrown. It returns 1, the failure code, with
+                 // the error text, and InicializaServer raises that text when a reconnect fails.
                  p_data_out = 0;
                  p_txtError = ex.Message;
-                 return 0;
+                 return 1;
              }
              catch (TimeoutException ex)
              {
                  p_data_out = 0;
                  p_txtError = ex.Message;
-                 return 0;
+                 return 1;
              }
              catch (Exception ex)
              {
@@ -587,8 +577,10 @@ namespace ServiceClient
         }
 
         /// <summary>
-        /// Runs SQL with the same one-time reconnect-and-retry as the record calls. pDataIN must be
-        /// an object[], and a failure in the retry is not caught.
+        /// Runs SQL with the same one-time reconnect-and-retry as the record calls when the
+        /// connection drops. A timeout is not retried, as the server may already have run the
+        /// statement; it reports the session-expired text. pDataIN must be an object[], and a
+        /// failure in the retry is not caught.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
 	    {
@@ -618,14 +610,7 @@ namespace ServiceClient
                 }
                
                 catch (TimeoutException  ex){
-                    InicializaServer();
-
-                    object[] temp = (object[])pDataIN;
-                    object[] ptemp;
-                    int p = com.EjecutarSQL(temp, out ptemp, out pStError);
-                    pDataOUT = ptemp;
-
-                    return p;
+                    throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
                 }
                 catch (Exception ex){
                     throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName  + "  " + ex.Message);
@@ -636,7 +621,7 @@ namespace ServiceClient
 
          /// <summary>
          /// Saves both values for later reconnects, then opens a fresh channel and replaces the
-         /// current one. The old channel is not closed here.
+         /// current one, aborting the old channel so its socket is released.
          /// </summary>
          public void Set_Appserver(string valueA, string valueB)
          {
@@ -645,6 +630,8 @@ namespace ServiceClient
 
              ServiceWrapper<ServiceClient.ServiceReference.IAppServerService> myWrapper =
                 new KactusDiscovery.ServiceWrapper<ServiceClient.ServiceReference.IAppServerService>(valueA, valueB);
+                if (com != null)
+                    ((IClientChannel)com).Abort();
                 com = myWrapper.Channel;
 
          }

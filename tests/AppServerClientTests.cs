@@ -192,12 +192,18 @@ namespace ServiceClient.Tests
             DropSessions();
             Assert.Equal("d1", Read(server, "drop", ""));
 
+            // Under Mono the first call after a drop times out; writes are then not sent again.
             AppServerClient client = LogIn("ana");
             DropSessions();
             object dataOut;
             string error;
-            Assert.Equal(0, client.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
-            Assert.Equal(new object[] { "SELECT 2" }, dataOut);
+            COMException sql = Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
+            Assert.Contains("El tiempo de inactividad ha sido superado", sql.Message);
+
+            server = LogIn("ana");
+            DropSessions();
+            int errors;
+            Assert.Throws<COMException>(() => server.AS_ApplyUpdates("drop", Packet("d2"), -1, out errors, ref owner));
 
             server = LogIn("ana");
             DropSessions();
@@ -212,7 +218,7 @@ namespace ServiceClient.Tests
         }
 
         [Fact]
-        public void Server_errors_become_COM_errors_or_a_login_result_of_0()
+        public void Server_errors_become_COM_errors_or_a_login_result_of_1()
         {
             AppServerClient client = Connect();
             COMException fault = Assert.Throws<COMException>(() => client.GenerarRMT(new object[] { 1 }));
@@ -221,7 +227,7 @@ namespace ServiceClient.Tests
             host.Close();
             object dataOut;
             string error;
-            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+            Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
             Assert.NotEqual("", error);
         }
 
