@@ -134,9 +134,7 @@ namespace ServiceClient
             }
 
               object[] otemp;
-              // The DBNull test is redundant: DBNull was already replaced by an empty string just
-              // above, and that empty string ends up wrapped as the single element.
-              if (Params is object[] && !(Params is DBNull))
+              if (Params is object[])
               {
                   otemp = (object[])Params;
               }
