@@ -33,8 +33,8 @@ namespace ServiceClient
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_port;
 
         /// <summary>
         /// This user-facing text goes into COM errors for timeouts and for calls that do not retry,
@@ -56,7 +56,7 @@ namespace ServiceClient
         private void InicializaServer()
         {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
             // ProgramLogin returns 1 both for a refused login and when the channel itself fails, so
             // a reconnect that fails raises here instead of reaching the retried call.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -192,10 +192,10 @@ namespace ServiceClient
             {
 
                 g_data_in = p_data_in;
-                object[] pata_in = (object[])p_data_in;
+                object[] data_in = (object[])p_data_in;
                 object[] p_data_out2;
 
-                int p = com.ProgramLogin(pata_in, out p_data_out2, out p_txtError);
+                int p = com.ProgramLogin(data_in, out p_data_out2, out p_txtError);
 
                 p_data_out = p_data_out2;
 
@@ -418,25 +418,25 @@ namespace ServiceClient
         /// </summary>
         public int Generic (object pDataIN, out Object pDataOUT )
         {
-            object[] ln_pata_in;
+            object[] ln_data_in;
 
             if (pDataIN is DBNull)
             {
-                ln_pata_in    = new object [1];
-                ln_pata_in[0] = "";
+                ln_data_in    = new object [1];
+                ln_data_in[0] = "";
             }
             else
             {
-                ln_pata_in = (object[])pDataIN;
+                ln_data_in = (object[])pDataIN;
             }
 
 
-            object[] pDataOUR2;
+            object[] pDataOUT2;
 
             try
             {
-                int a = com.Generic(ln_pata_in, out pDataOUR2);
-                pDataOUT = pDataOUR2;
+                int a = com.Generic(ln_data_in, out pDataOUT2);
+                pDataOUT = pDataOUT2;
                 return a;
             }
             catch (FaultException ex)
@@ -623,8 +623,8 @@ namespace ServiceClient
          /// </summary>
          public void Set_Appserver(string valueA, string valueB)
          {
-             g_valueA = valueA;
-             g_valueB = valueB;
+             g_server = valueA;
+             g_port = valueB;
 
              ServiceWrapper<ServiceClient.ServiceReference.IAppServerService> myWrapper =
                 new KactusDiscovery.ServiceWrapper<ServiceClient.ServiceReference.IAppServerService>(valueA, valueB);
