@@ -524,9 +524,7 @@ namespace ServiceClient
             try
             {
                 object[] pdata = (object[])pDataIN;
-                int a = com.GenerarRMT(pdata);
-
-                return a;
+                return com.GenerarRMT(pdata);
             }
             catch (FaultException ex)
             {
